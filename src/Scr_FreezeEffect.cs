@@ -15,7 +15,7 @@ public class Scr_FreezeEffect : Effector {
         // 1/1.1, then removes itself.
         if (GetComponent<Scr_FreezeEffect>() != this)
         {
-            counter += 2;
+            GetComponent<Scr_FreezeEffect>().counter += 2;
             if (nav)
             {
                 nav.speed = nav.speed / 1.1f;

@@ -122,9 +122,9 @@ public class Scr_Inventory : MonoBehaviour
                 if (item.name.Contains("Coin"))
                 {
                     scrPlayerAnim.PickUpAnim();
-                    // Coins never go into the bag. Their price is added to money, and they are
+                    // Coins never go into the bag. Their value is added to money, and they are
                     // destroyed after 0.2 s so the pickup sound can start.
-                    scrStats.money += itemComponent.price;
+                    scrStats.money += item.GetComponent<Scr_Coins>().value;
                     Destroy(item, 0.2f);
                 }
                 else

@@ -32,9 +32,8 @@ public class Scr_Item : MonoBehaviour
             seccondaryMesh = transform.GetChild(0).gameObject;
         }
 
-        // Checks for "Enviornment", spelled differently from the "Environment" check in the armour
-        // classes, so the two do not match the same parent names.
-        if(transform.parent && !transform.parent.name.Contains("Enviornment"))
+        // An item lying under "Environment" is in the world, as in the armour classes.
+        if(transform.parent && !transform.parent.name.Contains("Environment"))
         {
             SwapMesh();
         }

@@ -56,11 +56,11 @@ public class Scr_PlayerAnimator : MonoBehaviour
             h = -ev;
         }
         else if (mesh.transform.localEulerAngles.y > 135 &&
-              mesh.transform.localEulerAngles.y < 245) {
+              mesh.transform.localEulerAngles.y < 225) {
             h = -h;
             v = -v;
         }
-        else if (mesh.transform.localEulerAngles.y > 245 &&
+        else if (mesh.transform.localEulerAngles.y > 225 &&
             mesh.transform.localEulerAngles.y < 315) {
             v = -h;
             h = ev;

@@ -70,6 +70,8 @@ namespace UnityEngine
                 return (T)(Component)rect;
             }
             var c = (T)Activator.CreateInstance(typeof(T), true);
+            if (c is MonoBehaviour)
+                InitFields(c, typeof(MonoBehaviour), 0);
             Add(c);
             if (!Host.building)
                 c.Sync();

@@ -217,7 +217,7 @@ namespace UnityEngine
         {
             a %= 360;
             if (a < 0) a += 360;
-            return a >= 359.9999f ? 0 : a;
+            return a >= 359.9999f ? 0 : a + 0f;
         }
 
         public override string ToString() { return string.Format("({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w); }

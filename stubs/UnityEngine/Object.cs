@@ -141,6 +141,31 @@ namespace UnityEngine
             }
         }
 
+        // As the engine's serializer leaves them: no null strings, arrays, lists or serializable classes.
+        internal static void InitFields(object o, Type stop, int depth)
+        {
+            for (Type type = o.GetType(); depth < 5 && type != null && type != stop && type != typeof(object); type = type.BaseType)
+            {
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type ft = f.FieldType;
+                    if (!Serialized(f) || f.GetValue(o) != null || typeof(Object).IsAssignableFrom(ft))
+                        continue;
+                    if (ft == typeof(string))
+                        f.SetValue(o, string.Empty);
+                    else if (ft.IsArray)
+                        f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (!ft.IsAbstract && (typeof(IList).IsAssignableFrom(ft) || (ft.Attributes & TypeAttributes.Serializable) != 0) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object v = Activator.CreateInstance(ft);
+                        f.SetValue(o, v);
+                        if (!(v is IList))
+                            InitFields(v, null, depth + 1);
+                    }
+                }
+            }
+        }
+
         static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             if (v == null || v is string || v.GetType().IsValueType)
