@@ -88,6 +88,17 @@ namespace UnityEngine
             return default(T);
         }
 
+        public T[] GetComponents<T>()
+        {
+            var found = new List<T>();
+            foreach (Component c in components)
+            {
+                if (c is T t)
+                    found.Add(t);
+            }
+            return found.ToArray();
+        }
+
         public bool CompareTag(string t) { return tag == t; }
 
         public static GameObject Find(string name)
@@ -120,6 +131,7 @@ namespace UnityEngine
         public override string name { get { return owner.name; } set { owner.name = value; } }
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
+        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public bool CompareTag(string t) { return owner.tag == t; }
 
         // Brings the component's live state in line with its object's (activation, Awake, OnEnable ...).

@@ -146,6 +146,12 @@ namespace UnityEngine
                         d = d > 0 ? Math.Max(0, Math.Min(d, o.min[axis] - b.max[axis])) : Math.Min(0, Math.Max(d, o.max[axis] - b.min[axis]));
                         Vector3 v = velocity;
                         v[axis] = 0;
+                        // A body resting on a solid below it slows to a stop.
+                        if (axis == 1 && move.y < 0)
+                        {
+                            v.x *= 0.8f;
+                            v.z *= 0.8f;
+                        }
                         velocity = v;
                     }
                 }
