@@ -1,7 +1,10 @@
+using Example;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
-// Rules that the damage jobs (B3) rest on: Scr_CharacterStats.TakeDmg through the engine stand-in.
+// Rules that the damage jobs (B3) rest on: Scr_CharacterStats.TakeDmg through the engine stand-in, and
+// the player's own damage and healing (Scr_LittleKnightStats); then the job itself from the start.
 public class DamageRuleTests
 {
     static Scr_CharacterStats target;
@@ -58,5 +61,45 @@ public class DamageRuleTests
 
         target.TakeDmg(50, string.Empty);
         Assert.Equal(0, target.currentHealth);
+    }
+
+    [Fact]
+    public void ThePlayersHpBarShowsEachHitAndHealingStopsAtTheMaximum()
+    {
+        Game.Play();
+        Scr_LittleKnightStats player = GameObject.Find("Player").GetComponent<Scr_LittleKnightStats>();
+        Image bar = GameObject.Find("HPFill").GetComponent<Image>();
+        var behind = new GameObject("Attacker");
+        behind.transform.position = player.transform.position - player.transform.GetChild(0).forward * 2;
+
+        player.TakeDmg(20, string.Empty, behind);
+        Assert.Equal(60, player.currentHealth);
+        Assert.Equal(0.6f, bar.fillAmount, 3);
+        player.Heal(15);
+        Assert.Equal(0.75f, bar.fillAmount, 3);
+        player.Heal(100);
+        Assert.Equal(100, player.currentHealth);
+        Assert.Equal(1f, bar.fillAmount, 3);
+    }
+
+    // B3 from the start: unarmed hits from behind the chest (5 and 5 again) break it; it takes no more.
+    [Fact]
+    public void HitsFromBehindBreakTheChestAndItTakesNoMore()
+    {
+        Game.Play();
+        GameObject player = GameObject.Find("Player");
+        Scr_CharacterStats chest = GameObject.Find("Chest").GetComponent<Scr_CharacterStats>();
+        player.transform.position = new Vector3(5, 0, -5.8f); // behind the chest, instead of walking there
+        Game.Run("wait 2\npress Tab\nmouse 0");
+        Assert.Equal(10, chest.currentHealth);
+        Assert.Equal("BackDmg", chest.animCtrl.state);
+
+        Game.Run("wait 0.6\nmouse 0");
+        Assert.Equal(0, chest.currentHealth);
+        Assert.Contains("Death", chest.animCtrl.triggers);
+        Game.Run("wait 0.6\nmouse 0");
+        Assert.Equal(0, chest.currentHealth);
+        Assert.Equal("Death", chest.animCtrl.state);
+        Assert.Equal(0.003f, player.GetComponent<Scr_LittleKnightStats>().strengthProcess, 4);
     }
 }
