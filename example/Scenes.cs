@@ -543,18 +543,15 @@ namespace Example
             return item;
         }
 
-        // The prefab's copies (the skeleton's, the shop's) have one child, the mesh shown while held. The
-        // world sword has none: Scr_Item.Start swaps an item with one child at once unless its parent's name
-        // holds "Enviornment" (sic), so under "Environment" it would show its held mesh on the ground.
+        // Each sword has one child, the mesh shown while held: Scr_Item.SwapMesh shows it in a hand (the
+        // skeleton's copy from the start) and the sword's own mesh under "Environment" or on the ground.
         static GameObject Sword(GameObject parent, float x)
         {
             Scr_EquipementMelee melee = Item<Scr_EquipementMelee>("Sword", parent, x, 1, ItemType.WEAPON, 25, 2, "A short steel sword.");
             melee.atkModifier = 5;
             melee.gameObject.AddComponent<AudioSource>().clip = new AudioClip("SwordHit");
-            if (parent != null)
-                return melee.gameObject;
             Look(Obj("SwordHeld", melee.gameObject)).SetActive(false);
-            return Host.Prefab(melee.gameObject);
+            return parent == null ? Host.Prefab(melee.gameObject) : melee.gameObject;
         }
 
         static Scr_EquipmentRange Staff(string name, GameObject parent, float x, int id, GameObject projectile, float mana)
@@ -578,7 +575,7 @@ namespace Example
 
         static GameObject Coin(GameObject parent, float x)
         {
-            Scr_Coins money = Item<Scr_Coins>("Coin", parent, x, 6, ItemType.CONSUMABLE, 10, 0, "Ten gold.");
+            Scr_Coins money = Item<Scr_Coins>("Coin", parent, x, 6, ItemType.CONSUMABLE, 1, 0, "Ten gold.");
             money.value = 10;
             return parent == null ? Host.Prefab(money.gameObject) : money.gameObject;
         }
