@@ -180,7 +180,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public float distance;
         public Collider collider;
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
@@ -262,7 +261,7 @@ namespace UnityEngine
                 if (miss || tmin <= 0 || tmin > best)
                     continue;
                 best = tmin;
-                hitInfo = new RaycastHit { point = ray.origin + ray.direction * tmin, distance = tmin, collider = c };
+                hitInfo = new RaycastHit { point = ray.origin + ray.direction * tmin, collider = c };
             }
             return hitInfo.collider != null;
         }
