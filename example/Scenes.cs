@@ -2,7 +2,6 @@
 // scene) in code, from the project's own classes, with blank art: meshes, sprites, clips and materials are
 // named placeholders. Each object, name, child order, tag, layer and reference is one that the scripts look
 // up or expect set in the inspector.
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -165,9 +164,6 @@ namespace Example
             icon.AddComponent<Scr_ItemUIData>();
             inventory.inventoryItemUIPrefab = icon;
             equipment.inventoryItemUIPrefab = icon;
-            inventory.SlotItems = new List<GameObject>();
-            inventory.UIitemSlots = new List<GameObject>();
-            inventory.UIitems = new List<GameObject>();
             GameObject bag = UI("InventoryPanel", canvas);
             for (int i = 1; i <= 5; i++)
             {
@@ -260,7 +256,7 @@ namespace Example
             sale.isSelling = true;
             sale.audioClip = new AudioClip("TraderGreeting");
             sale.npcQuestsID.Add(0);
-            Ai<Scr_AI_NPC>(trader).scrInterObj = new Scr_NPC_Interactable_Obj[0];
+            trader.AddComponent<Scr_AI_NPC>();
             Stats<Scr_NPCStats>(trader, 1, 100, 5, 0).Immortal = true;
             GameObject bubble = Obj("BubbleCanvas", trader, 0, 2.3f, 0);
             Txt("Text", Img("Bubble", bubble).gameObject);
@@ -281,7 +277,7 @@ namespace Example
             GameObject worker = Npc("Worker", "NPC", -8, 8, 0);
             worker.AddComponent<AudioSource>();
             Talker(worker, "Smith", "Busy day at the forge.", "Come back later.");
-            Scr_AI_NPC work = Ai<Scr_AI_NPC>(worker);
+            Scr_AI_NPC work = worker.AddComponent<Scr_AI_NPC>();
             work.scrInterObj = new[] { forge, dummy.GetComponent<Scr_NPC_Interactable_Obj>() };
             work.relaxingTime = work.relaxingTimeSave;
             work.workingTime = work.workingTimeSave;
@@ -289,8 +285,7 @@ namespace Example
             Gear(worker, helmet);
 
             GameObject coward = Npc("Coward", "NPC", -4, -8, 0);
-            Scr_AI_NPC runner = Ai<Scr_AI_NPC>(coward);
-            runner.scrInterObj = new Scr_NPC_Interactable_Obj[0];
+            Scr_AI_NPC runner = coward.AddComponent<Scr_AI_NPC>();
             runner.isCoward = true;
             runner.safeSpot = Obj("SafeSpot", null, -10, 0, -14).transform;
             Stats<Scr_NPCStats>(coward, 3, 50, 5, 0).Immortal = true;
@@ -464,7 +459,7 @@ namespace Example
             go.transform.rotation = Quaternion.LookRotation(leg);
             go.GetComponent<NavMeshAgent>().speed = 2;
             Box(go, 0.9f, new Vector3(0.6f, 1.8f, 0.6f));
-            Ai<Scr_AI_Enemy>(go).patrolPointsManager = patrol.transform;
+            go.AddComponent<Scr_AI_Enemy>().patrolPointsManager = patrol.transform;
             Scr_SkeletonStats stats = Stats<Scr_SkeletonStats>(go, 1000, 10, 2, 0);
             Gear(go, items);
             return stats;
@@ -485,13 +480,6 @@ namespace Example
             return go;
         }
 
-        static T Ai<T>(GameObject go) where T : CharacterAI
-        {
-            T ai = go.AddComponent<T>();
-            ai.patrolPoints = new Transform[0];
-            return ai;
-        }
-
         static void Gear(GameObject go, params GameObject[] items)
         {
             Scr_AI_Inventory inventory = go.AddComponent<Scr_AI_Inventory>();
@@ -505,7 +493,6 @@ namespace Example
             Interaction_Scr talk = go.AddComponent<Interaction_Scr>();
             talk.interactableName = name;
             talk.dialogueLines = lines;
-            talk.shopListItems = new GameObject[0];
             return talk;
         }
 
@@ -622,9 +609,7 @@ namespace Example
             T stats = go.AddComponent<T>();
             stats.characterID = id;
             stats.maxHealth = health;
-            stats.atk = new Stat();
             stats.atk.AddToBaseValue(atk);
-            stats.def = new Stat();
             stats.def.AddToBaseValue(def);
             return stats;
         }
