@@ -104,7 +104,12 @@ namespace Example
                     Send<IPointerEnterHandler>(hovered, h => h.OnPointerEnter(new PointerEventData(EventSystem.current)));
                     return null;
                 case "show":
-                    GameObject found = Host.FindAny(name);
+                    if (name == "Time" || name == "Cursor")
+                    {
+                        Console.WriteLine(name == "Time" ? "Time: timeScale=" + Value(Time.timeScale, 0) : "Cursor: visible=" + Cursor.visible);
+                        return null;
+                    }
+                    GameObject found = Nth(name, go => true);
                     if (found == null)
                         return "no object named \"" + name + "\"";
                     Console.Write(Describe(found));
@@ -182,7 +187,16 @@ namespace Example
 
         static GameObject Shown(string name, Func<GameObject, bool> fits)
         {
-            return Host.SceneObjects.FirstOrDefault(go => go.name == name && go.activeInHierarchy && fits(go));
+            return Nth(name, go => go.activeInHierarchy && fits(go));
+        }
+
+        // NAME#N is the N-th fitting object of that name in the scene's order, counting from 1; a plain NAME is the first.
+        static GameObject Nth(string name, Func<GameObject, bool> fits)
+        {
+            int hash = name.LastIndexOf('#'), n = 1;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n))
+                name = name.Substring(0, hash);
+            return Host.SceneObjects.Where(go => go.name == name && fits(go)).Skip(Math.Max(n, 1) - 1).FirstOrDefault();
         }
 
         static bool Key(string s, out KeyCode key)
@@ -208,6 +222,8 @@ namespace Example
                 sb.Append("  " + c.GetType().Name + (Enabled(c) ? "" : " (disabled)") + ":");
                 if (c is Slider slider)
                     sb.Append(" value=" + Value(slider.value, 0));
+                if (c is Renderer renderer && renderer.sharedMaterial != null)
+                    sb.Append(" color=" + renderer.sharedMaterial.color + renderer.sharedMaterial.FloatsText());
                 foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
                     if (f.DeclaringType != typeof(UnityEngine.Object))

@@ -186,7 +186,7 @@ namespace Example
             GameObject details = UI("ItemDetailsPanel", canvas);
             Txt("ItemName", details);
             Txt("ItemDescription", details);
-            Txt("StatsText", UI("StatsPanel", canvas));
+            Txt("StatsText", UI("StatsPanel", details));
             manager.gameOverPanel = Img("GameOverPanel", canvas);
             manager.gameOverPanel.color = new Color(0, 0, 0, 0);
             Txt("GameOverText", manager.gameOverPanel.gameObject, "Game Over");

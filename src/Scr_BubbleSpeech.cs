@@ -45,8 +45,12 @@ public class Scr_BubbleSpeech : MonoBehaviour
             counter = Random.Range(0.1f, 0.5f);
         }
 
-        InvokeRepeating("Count", 0.5f, 0.5f);
+    }
 
+    void OnEnable()
+    {
+        // Runs after every enable, so Count comes back when the character stops fighting.
+        InvokeRepeating("Count", 0.5f, 0.5f);
     }
 
     void Count()
@@ -104,7 +108,7 @@ public class Scr_BubbleSpeech : MonoBehaviour
 
     void OnDisable()
     {
-        // This also stops the repeating Count, and Start will not restart it on re-enable.
+        // This also stops the repeating Count; OnEnable starts it again.
         CancelInvoke();
         HideBubble();
     }

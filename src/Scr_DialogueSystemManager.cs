@@ -233,6 +233,7 @@ public class Scr_DialogueSystemManager : MonoBehaviour
 
 		currentDialogueState = 0;
 		dialoguePanel.SetActive(false);
+		questButtonsPanel.SetActive(false);
 		GetComponent<ShopManager>().CloseWindow();
 		// Resetting to -1 means later ActivateQuest calls need a dialogue opened with a quest
 		// first.

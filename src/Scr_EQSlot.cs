@@ -43,6 +43,7 @@ public class Scr_EQSlot : MonoBehaviour, IDropHandler
             // The icon returns to myParentSlot at the end of the drag, so pointing it here keeps
             // it in this slot.
             itemUI.myParentSlot = this.transform;
+            sender.slotItem = null;
             scrInventory.RemoveFromInventory(itemUI.myItem);
             this.item = itemUI.myItem;
         }

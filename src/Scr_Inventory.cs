@@ -285,8 +285,12 @@ public class Scr_Inventory : MonoBehaviour
 
     public void RemoveFromInventory(GameObject item)
     {
-        InventoryItems.Remove(item);
-        scrStats.InventoryWeightChange(null, item.GetComponent<Scr_Item>());
+        // Only an item that was in the bag takes its weight off; a hand item already lost it
+        // when it was unequipped.
+        if (InventoryItems.Remove(item))
+        {
+            scrStats.InventoryWeightChange(null, item.GetComponent<Scr_Item>());
+        }
     }
 
     /// <summary>

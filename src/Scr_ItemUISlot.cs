@@ -26,20 +26,22 @@ public class Scr_ItemUISlot : MonoBehaviour,IDropHandler
         slotItem = eventData.pointerDrag.GetComponent<Scr_ItemUIData>();
         Scr_EQSlot itemSlot = slotItem.myParentSlot.GetComponent<Scr_EQSlot>();
 
+        // Armour and shields are refused by bag slots before anything else happens.
+        if (!name.Contains("Bin") && (slotItem.myItem.GetComponent<Scr_Item>().itemType == ItemType.ARMOR || slotItem.myItem.GetComponent<Scr_Item>().itemType == ItemType.SHIELD))
+        {
+            slotItem = null;
+            return;
+        }
+
         if (itemSlot)
         {
-            // An item dragged out of an equip slot is unequipped before anything else happens,
-            // even when the drop is then refused.
+            // An item dragged out of an equip slot is unequipped before it is binned or bagged.
             scrInventory.UnEquip(itemSlot.slotSide);
         }
 
         if (name.Contains("Bin"))
         {
             ToBin(slotItem.myItem.GetComponent<Scr_Item>() , eventData.pointerDrag.gameObject);
-        }
-        else if(slotItem.myItem.GetComponent<Scr_Item>().itemType == ItemType.ARMOR || slotItem.myItem.GetComponent<Scr_Item>().itemType == ItemType.SHIELD)
-        {
-            return;
         }
         else
         {
@@ -52,6 +54,12 @@ public class Scr_ItemUISlot : MonoBehaviour,IDropHandler
             }
             else
             {
+                // The bag slot the icon leaves forgets it, unless the icon is dropped back here.
+                Scr_ItemUISlot oldSlot = slotItem.myParentSlot.GetComponent<Scr_ItemUISlot>();
+                if (oldSlot != this)
+                {
+                    oldSlot.slotItem = null;
+                }
                 slotItem.myParentSlot = this.transform;
             }
         }

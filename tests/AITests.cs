@@ -199,6 +199,18 @@ public class AITests : IDisposable
         SpeakNow(bubble);
         Game.Run("wait 1");
         Assert.False(bubble.enabled || canvas.activeSelf);
+
+        // When the trader gives up the chase, over 25 from home, the bubble speaks again.
+        for (float z = 17; z < 45; z += 9)
+        {
+            Place(0, z);
+            Game.Run("wait 3");
+        }
+        Place(-60, -60);
+        Game.Run("wait 10");
+        SpeakNow(bubble);
+        Game.Run("wait 1");
+        Assert.True(bubble.enabled && canvas.activeSelf);
     }
 
     [Fact]

@@ -166,6 +166,7 @@ public class InventoryTests
             Assert.True(item.activeSelf && item.transform.parent == null && item.GetComponent<BoxCollider>().enabled);
             Assert.True(item.GetComponent<Scr_Item>().itemUI == null);
         }
+        Assert.Equal("0", GameObject.Find("WeigthTxt").GetComponent<Text>().text); // a hand item's weight goes once
     }
 
     [Fact]
@@ -173,7 +174,14 @@ public class InventoryTests
     {
         Play();
         PickUp("Armor", "Potion", "Herb", "Sword");
+        GameObject armour = inventory.armorItem;
+        int def = stats.def.GetValue();
         Game.Run("down LeftAlt\nwait 0.1\ndrag BodyItemButton Slot3\ndrag Slot2 Slot1\ndrag Slot1 RightHandItemButton\nwait 0.1");
+
+        // The refused armour is still worn.
+        Assert.Same(armour, inventory.armorItem);
+        Assert.True(armour.activeSelf && armour.transform.parent == player.transform);
+        Assert.Equal(def, stats.def.GetValue());
 
         Assert.Equal("ArmorIcon", Icon("BodyItemButton"));
         Assert.Null(Icon("Slot3"));
@@ -198,7 +206,7 @@ public class InventoryTests
         Assert.Equal("5\n\n0\n\n2", Host.FindAny("StatsText").GetComponent<Text>().text);
 
         Game.Run("hover none");
-        Assert.False(details.activeSelf);
+        Assert.False(details.activeSelf || Host.FindAny("StatsText").activeInHierarchy);
     }
 
     // C5
@@ -209,12 +217,15 @@ public class InventoryTests
         PickUp("Potion");
         GameObject potion = inventory.InventoryItems[0];
         stats.currentHealth = 50;
-        Game.Run("click Slot1\nwait 0.1");
+        // The slot that the icon leaves does nothing; the new slot drinks the potion.
+        Game.Run("down LeftAlt\nwait 0.1\ndrag Slot1 Slot3\nclick Slot1\nwait 0.1");
+        Assert.Equal(50, stats.currentHealth);
+        Game.Run("click Slot3\nwait 0.1");
 
         Assert.Equal(80, stats.currentHealth);
         Assert.Empty(inventory.InventoryItems);
         Assert.True(potion == null);
-        Assert.Null(Icon("Slot1"));
+        Assert.Null(Icon("Slot3"));
     }
 
     [Fact]

@@ -87,7 +87,14 @@ public class QuestTests : IDisposable
         Assert.Null(Shown("DialogueText"));
         Assert.Empty(quests.activeQuestList);
 
-        Game.Run("wait 1\npress F\nclick Next\nclick Next\nclick Next\nclick Accept");
+        // Walking away on the offer closes the talk and its buttons.
+        Game.Run("wait 1\npress F\nclick Next\nclick Next\nclick Next\nhold S 3");
+        Assert.Null(Shown("DialogueText") ?? Shown("Accept"));
+        Near("Trader");
+        Game.Run("wait 1\npress F");
+        Assert.Null(Shown("Accept"));
+
+        Game.Run("click Next\nclick Next\nclick Next\nclick Accept");
         Assert.Null(Shown("DialogueText"));
         Assert.Equal(0, Assert.Single(quests.activeQuestList).questID);
         Transform list = Host.FindAny("Content").transform;

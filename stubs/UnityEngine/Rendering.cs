@@ -22,7 +22,7 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
+        internal static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
 
         public Shader(string name) { this.name = name; }
 
@@ -67,6 +67,18 @@ namespace UnityEngine
 
         public void SetFloat(int nameID, float value) { floats[nameID] = value; }
         public float GetFloat(int nameID) { return floats.TryGetValue(nameID, out float v) ? v : 0; }
+
+        // For the host: the float properties that were set, by property name.
+        public string FloatsText()
+        {
+            var text = new System.Text.StringBuilder();
+            foreach (var id in Shader.ids)
+            {
+                if (floats.TryGetValue(id.Value, out float v))
+                    text.Append(" " + id.Key + "=" + v.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture));
+            }
+            return text.ToString();
+        }
     }
 
     public class Renderer : Component
