@@ -223,7 +223,7 @@ namespace Example
                 if (c is Slider slider)
                     sb.Append(" value=" + Value(slider.value, 0));
                 if (c is Renderer renderer && renderer.sharedMaterial != null)
-                    sb.Append(" color=" + renderer.sharedMaterial.color + renderer.sharedMaterial.FloatsText());
+                    sb.Append(" color=" + renderer.sharedMaterial.color + " floats=" + Value(renderer.sharedMaterial.Floats(), 0));
                 foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
                 {
                     if (f.DeclaringType != typeof(UnityEngine.Object))

@@ -69,15 +69,15 @@ namespace UnityEngine
         public float GetFloat(int nameID) { return floats.TryGetValue(nameID, out float v) ? v : 0; }
 
         // For the host: the float properties that were set, by property name.
-        public string FloatsText()
+        public Dictionary<string, float> Floats()
         {
-            var text = new System.Text.StringBuilder();
+            var named = new Dictionary<string, float>();
             foreach (var id in Shader.ids)
             {
                 if (floats.TryGetValue(id.Value, out float v))
-                    text.Append(" " + id.Key + "=" + v.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture));
+                    named[id.Key] = v;
             }
-            return text.ToString();
+            return named;
         }
     }
 
