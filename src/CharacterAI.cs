@@ -52,8 +52,8 @@ public class CharacterAI : MonoBehaviour {
     public string myEnemyTag3 = string.Empty;
 
     /// <summary>
-    /// Distance in world units beyond which the chase ends and the character drops back to
-    /// RELAXING.
+    /// Distance in world units beyond which the chase ends: within 25 of home the character goes
+    /// LOSTTARGET, farther away it drops back to RELAXING.
     /// </summary>
     public int characterLostTargetRange = 13;
 
@@ -393,7 +393,7 @@ public class CharacterAI : MonoBehaviour {
         if (dis > characterLostTargetRange || disToHome > 30) {
             // will assume attacker died far spot
             atkTargetLastSpot = attacker.transform.position;
-            // set relaxing character state
+            // set relaxing character state, or lost target when near home
             characterState = NPCState.RELAXING;
             if (disToHome > 25) {
                 //knowing that the attacker location is going to be in last spot, set to relax spot
@@ -401,9 +401,10 @@ public class CharacterAI : MonoBehaviour {
                 attacker = null;
                 waitingForEnemy = 2;
             }
-            //set waiting counter
+            //set waiting counter and go to the attack last spot
             else {
                 waitingForEnemy = waitingForEnemySave;
+                characterState = NPCState.LOSTTARGET;
             }
         }
 
@@ -510,8 +511,7 @@ public class CharacterAI : MonoBehaviour {
     protected virtual void RelaxingStateUpdate() {
         // detect enemies when the detection is ready waiting
         rdyToDetectCounter -= Time.deltaTime;
-        // Detection is skipped while an attacker is still set, so a character returned to RELAXING
-        // with an attacker never re-detects.
+        // Detection is skipped while an attacker is still set.
         if (attacker == null && rdyToDetectCounter <= 0) {
             if (!bubleSpeachEnabled) BubbleSpechEnabled(true);
             if (DetectEnemy()) {

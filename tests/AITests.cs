@@ -254,6 +254,9 @@ public class AITests : IDisposable
         Game.Run("wait 0.4");
         Assert.Equal(NPCState.ATTACKING, skeleton.characterState);
         Game.Run("down LeftShift\nhold D 6\nup LeftShift");
+        Assert.Equal(NPCState.LOSTTARGET, skeleton.characterState);
+        Game.Run("wait 8.5");
+        Assert.Null(skeleton.attacker);
         Assert.Equal(NPCState.PATROLING, skeleton.characterState);
         Assert.Equal(100, player.GetComponent<Scr_LittleKnightStats>().currentHealth);
     }
