@@ -45,31 +45,33 @@ public class Scr_ClothsMeshConvert : MonoBehaviour
     [ContextMenu("Convert Mesh")]
     public void Convert()
     {
-        // Context-menu tool that flips between mesh and skinned renderer, copying the materials
-        // across before the old renderer is destroyed.
+        // Context-menu tool that flips between mesh and skinned renderer, keeping the materials
+        // of the old renderer, which is destroyed at once (an object holds one renderer, and
+        // Destroy is not allowed in edit mode).
         if (GetComponent<MeshRenderer>() && transform.parent != null)
         {
             MeshRenderer curMeshRend = GetComponent<MeshRenderer>();
             MeshFilter meshFilter = GetComponent<MeshFilter>();
+            Material[] materials = curMeshRend.sharedMaterials;
+
+            DestroyImmediate(curMeshRend);
 
             SkinnedMeshRenderer newRend = gameObject.AddComponent<SkinnedMeshRenderer>();
             newRend.sharedMesh = meshFilter.sharedMesh;
-            newRend.sharedMaterials = curMeshRend.sharedMaterials;
-
-            // Destroy takes effect at the end of the frame, so both renderers exist until then.
-            Destroy(curMeshRend);
+            newRend.sharedMaterials = materials;
 
 
         }
         else
         {
-            MeshRenderer newMeshRend = gameObject.AddComponent<MeshRenderer>();
             SkinnedMeshRenderer curRend = GetComponent<SkinnedMeshRenderer>();
 
             // Reaching this branch with no SkinnedMeshRenderer present throws here.
-            newMeshRend.sharedMaterials = curRend.sharedMaterials;
+            Material[] materials = curRend.sharedMaterials;
+            DestroyImmediate(curRend);
 
-            Destroy(curRend);
+            MeshRenderer newMeshRend = gameObject.AddComponent<MeshRenderer>();
+            newMeshRend.sharedMaterials = materials;
         }
     }
 }

@@ -84,12 +84,14 @@ public class Scr_EquipmentArmor : Equipment
 
             MeshRenderer curMeshRend = GetComponent<MeshRenderer>();
             MeshFilter meshFilter = GetComponent<MeshFilter>();
+            Material[] materials = curMeshRend.sharedMaterials;
+
+            // An object holds one renderer, so the old one goes before the new one is added.
+            DestroyImmediate(curMeshRend);
 
             SkinnedMeshRenderer newRend = gameObject.AddComponent<SkinnedMeshRenderer>();
             newRend.sharedMesh = meshFilter.sharedMesh;
-            newRend.sharedMaterials = curMeshRend.sharedMaterials;
-
-            Destroy(curMeshRend);
+            newRend.sharedMaterials = materials;
             
 
         }
@@ -103,12 +105,12 @@ public class Scr_EquipmentArmor : Equipment
                 bc.enabled = true;
             }
 
-            MeshRenderer newMeshRend = gameObject.AddComponent<MeshRenderer>();
             SkinnedMeshRenderer curRend = GetComponent<SkinnedMeshRenderer>();
+            Material[] materials = curRend.sharedMaterials;
+            DestroyImmediate(curRend);
 
-            newMeshRend.sharedMaterials = curRend.sharedMaterials;
-
-            Destroy(curRend);
+            MeshRenderer newMeshRend = gameObject.AddComponent<MeshRenderer>();
+            newMeshRend.sharedMaterials = materials;
         }
     }
 }

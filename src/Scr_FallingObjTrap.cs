@@ -20,14 +20,13 @@ public class Scr_FallingObjTrap : MonoBehaviour
 		GetComponent<Rigidbody>().useGravity = true;
 		GetComponent<Rigidbody>().isKinematic = false;
 		activated = true;
-		// Fade runs every 0.1 s but subtracts Time.deltaTime, so the fade rate follows the frame
-		// time, not the repeat interval.
+		// Fade runs every 0.1 s and takes its interval off fadeCounter.
 		InvokeRepeating("Fade", .1f, .1f);
 	}
 
 	void Fade()
 	{
-		fadeCounter -= Time.deltaTime;
+		fadeCounter -= .1f;
 		// Alpha starts dropping only once fadeCounter reaches 1, then falls to 0 and the object is
 		// destroyed.
 		if (fadeCounter <= 1)

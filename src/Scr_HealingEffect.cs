@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Adds 10 HP per second for up to five ticks; it stops early once health reaches maxHealth and
-/// clamps any overshoot then.
+/// Adds 10 HP per second for up to five ticks, never past maxHealth; it stops early once health
+/// reaches maxHealth.
 /// </summary>
 public class Scr_HealingEffect : Effector
 {
@@ -22,7 +22,6 @@ public class Scr_HealingEffect : Effector
 
     public override void Effect()
     {
-        // Health can pass maxHealth by up to 9 after a tick; it is clamped on the next tick.
         if (scrStats.currentHealth >= scrStats.maxHealth)
         {
             scrStats.currentHealth = scrStats.maxHealth; //Fucking Prevention
@@ -31,7 +30,7 @@ public class Scr_HealingEffect : Effector
         }
             
         counter--;
-        scrStats.currentHealth += 10;
+        scrStats.Heal(10);
         if (counter <= 0)
             Destroy(this);
     }

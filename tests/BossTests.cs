@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Example;
 using UnityEngine;
@@ -133,8 +134,9 @@ public class BossTests
         Assert.True(ai.dust.activeSelf);
 
         Until(() => !ai.dust.activeSelf, 16);
-        Until(() => Host.FindAny("RockIndicator") == null, 12);
-        Assert.True(Traps().Length >= 3);
+        var dropped = new HashSet<GameObject>();
+        Until(() => { dropped.UnionWith(Traps()); return Host.FindAny("RockIndicator") == null; }, 12);
+        Assert.True(dropped.Count >= 3);
         Game.Run("wait 0.1");
         Assert.True(rock.transform.position.y <= 0);
         Assert.False(rock.GetComponent<BoxCollider>().isTrigger);

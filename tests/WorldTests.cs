@@ -128,12 +128,12 @@ public class WorldTests
         Game.Run("wait 0.3");
         Assert.True(body.isKinematic);
         Vector3 rest = trap.transform.position;
-        Game.Run("wait 10");
+        Game.Run("wait 0.6");
         Assert.True(trap.transform.position == rest);
         Assert.Equal(1, trap.GetComponent<MeshRenderer>().material.color.a);
-        Game.Run("wait 2");
+        Game.Run("wait 0.5");
         Assert.InRange(trap.GetComponent<MeshRenderer>().material.color.a, 0.5f, 0.99f);
-        Game.Run("wait 5.5");
+        Game.Run("wait 1");
         Assert.True(trap == null);
     }
 
@@ -189,6 +189,15 @@ public class WorldTests
         Assert.Same(body.rootBone, tunic.rootBone);
         Assert.Equal("Tunic", tunic.sharedMaterial.name);
         Assert.Equal("Cloth", GameObject.Find("Cloth").GetComponent<MeshRenderer>().sharedMaterial.name);
+
+        // The context menu's Convert flips the worn tunic to a mesh and back, one renderer at a time.
+        Scr_ClothsMeshConvert cloth = tunic.GetComponent<Scr_ClothsMeshConvert>();
+        cloth.Convert();
+        Assert.Equal("Tunic", cloth.GetComponent<MeshRenderer>().sharedMaterials.Single().name);
+        Assert.Null(cloth.GetComponent<SkinnedMeshRenderer>());
+        cloth.Convert();
+        Assert.Equal("Tunic", cloth.GetComponent<SkinnedMeshRenderer>().sharedMaterials.Single().name);
+        Assert.Null(cloth.GetComponent<MeshRenderer>());
         GameObject armour = GameObject.Find("Armor");
         Assert.Equal("Armor", armour.GetComponent<MeshRenderer>().sharedMaterial.name);
         Assert.False(armour.GetComponent<Rigidbody>().isKinematic);

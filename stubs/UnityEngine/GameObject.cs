@@ -69,6 +69,12 @@ namespace UnityEngine
                 transform.ReplaceWith(rect);
                 return (T)(Component)rect;
             }
+            // An object holds one renderer; a second one is refused, with an error.
+            if (typeof(Renderer).IsAssignableFrom(typeof(T)) && GetComponent<Renderer>() != null)
+            {
+                Host.Error("Can't add " + typeof(T).Name + " to " + name + ": it already has a renderer");
+                return null;
+            }
             var c = (T)Activator.CreateInstance(typeof(T), true);
             if (c is MonoBehaviour)
                 InitFields(c, typeof(MonoBehaviour), 0);

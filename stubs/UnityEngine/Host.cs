@@ -282,7 +282,7 @@ namespace UnityEngine
             }
         }
 
-        static void DestroyObject(GameObject go)
+        internal static void DestroyObject(GameObject go)
         {
             if (go.destroyed)
                 return;
@@ -295,7 +295,7 @@ namespace UnityEngine
             objects.Remove(go);
         }
 
-        static void DestroyComponent(Component c)
+        internal static void DestroyComponent(Component c)
         {
             c.destroyed = true;
             c.Sync();

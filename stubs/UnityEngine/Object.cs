@@ -57,6 +57,15 @@ namespace UnityEngine
             Host.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
 
+        // The object goes at once, not at the end of the frame.
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj is GameObject go)
+                Host.DestroyObject(go);
+            else if (obj is Component c && !c.destroyed)
+                Host.DestroyComponent(c);
+        }
+
         public static T Instantiate<T>(T original) where T : Object
         {
             return Clone(original, null, false, Vector3.zero, Quaternion.identity);
