@@ -57,7 +57,7 @@ public class QuestManager : MonoBehaviour {
         if (Input.GetKeyDown(KeyCode.J)) {
             animCtrl.SetTrigger("ShowHide");
         }
-        if (Input.GetKeyDown(KeyCode.O)) {
+        if (Input.GetKeyDown(KeyCode.O) && activeQuestList.Count > 0) {
             SpawnQuestAimsObjectUIs(activeQuestList[0].questID,0);
         }
 

@@ -46,12 +46,17 @@ public class Scr_CameraPoint : MonoBehaviour
             SwitchToFPerson();
         }
 
-        // In first person the rig snaps onto the target and the camera copies the rotation of the
-        // target's first child, skipping look-at, occlusion and smoothing.
+        // In first person the rig snaps onto the target, the camera sits at the player's fpPoint
+        // (following a soul, it keeps its place on the rig) and copies the rotation of the target's
+        // first child, skipping look-at, occlusion and smoothing.
         if (isFPerson)
         {
             //Set to position of the player.
             transform.position = target.transform.position;
+            if (target.CompareTag("Player"))
+            {
+                cam.transform.position = fpPoint.transform.position;
+            }
             cam.transform.rotation = target.transform.GetChild(0).rotation;
             return;
         }

@@ -114,7 +114,8 @@ public class Scr_DialogueSystemManager : MonoBehaviour
 
 				string[] tempQuestInProgressDialog = QuestManager.QuestManagerInstance.GetQuestDialog(_questID).DialogLines;
 
-				// Empty progress or thank-you lines keep the previously chosen lines.
+				// Empty progress lines leave the NPC's own lines; empty thank-you lines keep these.
+				dialogueLines = _dialogueLines;
 				if (tempQuestInProgressDialog.Length > 0)
 				{
 					dialogueLines = tempQuestInProgressDialog;

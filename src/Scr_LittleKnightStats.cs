@@ -250,8 +250,7 @@ public class Scr_LittleKnightStats : Scr_CharacterStats
                     atk.AddToBaseValue(1);
                     strengthProcess = 0;
                     UpdateStrengthUI();
-                    CalculateMoveSpeed();
-                    UpdateWeigthUI();
+                    OverweightCheck();
                 }
 
                 // Input returns 4 s after a save at full health, and the bed animation ends after

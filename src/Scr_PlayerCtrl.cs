@@ -321,7 +321,7 @@ public class Scr_PlayerCtrl : MonoBehaviour {
             // In first person, the player turns only when the mouse is more than 10% of the screen
             // from the centre horizontally.
             if (mousePos.x > 0.1f || mousePos.x < -0.1f)
-                transform.RotateAround(transform.position, Vector3.up, mousePos.x * 12);
+                transform.RotateAround(transform.position, Vector3.up, mousePos.x * 720 * Time.deltaTime);
 
             return;
         }

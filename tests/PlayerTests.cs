@@ -266,5 +266,9 @@ public class PlayerTests
         Assert.True(cam.transform.localPosition.z > -4);
         Game.Run("hold W 1.5\nwait 3");
         Assert.True(cam.transform.localPosition.z < -4.5f);
+
+        // L while the rig trails the player, then a turn: the camera stays at the FPPoint.
+        Game.Run("hold W 1\npress L\npoint 1200 300\nwait 0.5");
+        Assert.True(Vector3.Distance(GameObject.Find("FPPoint").transform.position, cam.transform.position) < 0.01f);
     }
 }
