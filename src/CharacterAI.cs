@@ -191,8 +191,8 @@ public class CharacterAI : MonoBehaviour {
         for (int i = 0; i < col.Length; i++) {
             string tag = col[i].gameObject.tag;
             // Check the objext tag
-            if (tag != this.tag && tag == myEnemyTag1 || tag == myEnemyTag2 || tag == myEnemyTag3
-                    || tag == "TrainingFacility") {
+            if (tag != this.tag && (tag == myEnemyTag1 || tag == myEnemyTag2 || tag == myEnemyTag3
+                    || tag == "TrainingFacility")) {
                 // Select only the character Objects with Stats and add them to the array
                 if (col[i].GetComponent<Scr_CharacterStats>()) {
                     enemiesList[i] = col[i].gameObject;
@@ -663,6 +663,11 @@ public class CharacterAI : MonoBehaviour {
         }
     }
     #region Overrides
+
+    public void OnEnable() {
+        // Start schedules the first check; this brings it back after OnDisable cancelled it.
+        if (player && patrolPointsManager) InvokeRepeating("CheckIfPlayerInRange", 0.5f, 0.5f);
+    }
 
     public void OnDisable() {
         CancelInvoke();

@@ -151,8 +151,7 @@ public class Scr_AI_Inventory : MonoBehaviour {
         itemRb.useGravity = false;
         itemRb.isKinematic = true;
         item.GetComponent<BoxCollider>().enabled = false;
-        // (0,0,0,0) is not a unit quaternion, unlike Quaternion.identity.
-        item.transform.rotation = new Quaternion(0, 0, 0, 0);
+        item.transform.rotation = holder.transform.rotation;
 
         //the armor has to be converted
 

@@ -79,11 +79,11 @@ public class Scr_AI_NPC : CharacterAI {
             // try getting into working state
             if (scrInterObj.Length > 0) {
                 // The loop body breaks on its first pass, so it acts as a single attempt. WORKING
-                // is entered even if the chosen object was in use and currentInterObj did not
-                // change.
+                // is entered only if the chosen object was free; else relaxing starts over.
                 for (int i = 0; i < scrInterObj.Length; i++) {
+                    currentInterObj = null;
                     ChooseNextInterbObject();
-                    characterState = NPCState.WORKING;
+                    if (currentInterObj) characterState = NPCState.WORKING;
                     break;
                 }
             }
@@ -200,8 +200,7 @@ public class Scr_AI_NPC : CharacterAI {
 
     // Stop working on the DEFAULT interactable object
     void StopWorking() {
-        // currentInterObj is dereferenced before the null check below.
-        currentInterObj.isInUse = false;
+        if (currentInterObj) currentInterObj.isInUse = false;
         navAgent.enabled = true;
         alreadyWorking = false;
         workingTime = workingTimeSave;
@@ -221,8 +220,9 @@ public class Scr_AI_NPC : CharacterAI {
     }
 
     public override void Attacked(GameObject attacker) {
+        // Releases the prop even before work starts, as ReceiveMessage does.
+        if (alreadyWorking || characterState == NPCState.WORKING) StopWorking();
         base.Attacked(attacker);
-        if (alreadyWorking) StopWorking();
     }
 
     protected override void Attack() {

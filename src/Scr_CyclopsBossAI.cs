@@ -470,7 +470,7 @@ public class Scr_CyclopsBossAI : MonoBehaviour
             // only once. Sequence: a wave; slams at 2, 4 and 6; the rock drop at 8; then repeated
             // slams from 9 on.
             Target = ik;                    // Target is Invisible IK.
-            WaveAttack();                   // WaveAttack is called out.
+            if (!waveAttack) WaveAttack();  // WaveAttack is called out, unless one still sweeps.
             atkCounter++;                   // atkCounter is added.
         }
 

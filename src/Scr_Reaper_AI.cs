@@ -54,6 +54,7 @@ public class Scr_Reaper_AI : MonoBehaviour {
         else if (rdyToAtk && distance < 0.7f)
         {
             rdyToAtk = false;
+            animCtrl.SetBool("IsWalking", false);
             animCtrl.SetTrigger("Attack");
 
             if (distance < 0.7f)

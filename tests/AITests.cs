@@ -152,6 +152,23 @@ public class AITests : IDisposable
         Assert.True(player.GetComponent<Scr_LittleKnightStats>().currentHealth < 100);
     }
 
+    // The anvil taken by another character: the worker relaxes on; an attack on its way frees the anvil.
+    [Fact]
+    public void AWorkerWaitsForATakenObjectAndAnAttackOnTheWayFreesIt()
+    {
+        Scr_AI_NPC worker = Get<Scr_AI_NPC>("Worker");
+        Scr_NPC_Interactable_Obj anvil = Get<Scr_NPC_Interactable_Obj>("Anvil");
+        anvil.isInUse = true;
+        Game.Run("wait 10.5");
+        Assert.Equal(NPCState.RELAXING, worker.characterState);
+        anvil.isInUse = false;
+        Game.Run("wait 10");
+        Assert.Equal(NPCState.WORKING, worker.characterState);
+        Assert.True(anvil.isInUse && worker.transform.position != anvil.npcPosition.position);
+        worker.GetComponent<Scr_NPCStats>().TakeDmg(1, string.Empty, player);
+        Assert.False(anvil.isInUse);
+    }
+
     [Fact]
     public void E5_AnImmortalNpcIsRestoredAndAMortalOneDies()
     {

@@ -151,6 +151,21 @@ public class BossTests
         Assert.True(player.GetComponent<Rigidbody>().velocity.z > 10);
     }
 
+    // The final stage begun during an attack-phase wave: that wave sweeps on at its pace as the
+    // stage's wave, then the first slam drops rocks.
+    [Fact]
+    public void AFinalStageBegunDuringAWaveLetsThatWaveFinish()
+    {
+        EnterCave();
+        Game.Run("hold S 6.5");
+        Until(() => ai.dust.activeSelf, 40);
+        float began = Time.time;
+        ai.GetComponent<Scr_CyclopsStats>().TakeDmg(100, string.Empty, player);
+        Until(() => !ai.dust.activeSelf, 16);
+        Assert.InRange(Time.time - began, 12, 14);
+        Until(() => Traps().Length > 0, 4);
+    }
+
     [Fact]
     public void CameraShakeJittersThenPutsTheCameraBack()
     {
