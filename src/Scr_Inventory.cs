@@ -177,7 +177,7 @@ public class Scr_Inventory : MonoBehaviour
 
         pickUpObj.transform.parent = holder.transform;
         pickUpObj.transform.position = holder.transform.position;
-        pickUpObj.transform.rotation = new Quaternion(0, 0, 0, 0);
+        pickUpObj.transform.rotation = holder.transform.rotation;
         pickUpObj.SwapMesh();
 
         // Armour and helmets use the player itself as the holder. Their skinned mesh is rebound to
