@@ -282,7 +282,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void DestroyObject(GameObject go)
+        static void DestroyObject(GameObject go)
         {
             if (go.destroyed)
                 return;

@@ -57,12 +57,10 @@ namespace UnityEngine
             Host.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
 
-        // The object goes at once, not at the end of the frame.
+        // The component goes at once, not at the end of the frame.
         public static void DestroyImmediate(Object obj)
         {
-            if (obj is GameObject go)
-                Host.DestroyObject(go);
-            else if (obj is Component c && !c.destroyed)
+            if (obj is Component c && !c.destroyed)
                 Host.DestroyComponent(c);
         }
 
