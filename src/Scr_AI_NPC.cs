@@ -220,8 +220,10 @@ public class Scr_AI_NPC : CharacterAI {
     }
 
     public override void Attacked(GameObject attacker) {
-        // Releases the prop even before work starts, as ReceiveMessage does.
-        if (alreadyWorking || characterState == NPCState.WORKING) StopWorking();
+        // Releases the prop even before work starts, as ReceiveMessage does, and in a talk begun
+        // on the way there.
+        if (alreadyWorking || characterState == NPCState.WORKING
+            || characterState == NPCState.TALKINGWITHPLAYER && previousState == NPCState.WORKING) StopWorking();
         base.Attacked(attacker);
     }
 

@@ -152,9 +152,11 @@ public class AITests : IDisposable
         Assert.True(player.GetComponent<Scr_LittleKnightStats>().currentHealth < 100);
     }
 
-    // The anvil taken by another character: the worker relaxes on; an attack on its way frees the anvil.
-    [Fact]
-    public void AWorkerWaitsForATakenObjectAndAnAttackOnTheWayFreesIt()
+    // The anvil taken by another character: the worker relaxes on; an attack on its way, in a talk or not, frees the anvil.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AWorkerWaitsForATakenObjectAndAnAttackOnTheWayFreesIt(bool talking)
     {
         Scr_AI_NPC worker = Get<Scr_AI_NPC>("Worker");
         Scr_NPC_Interactable_Obj anvil = Get<Scr_NPC_Interactable_Obj>("Anvil");
@@ -165,6 +167,12 @@ public class AITests : IDisposable
         Game.Run("wait 10");
         Assert.Equal(NPCState.WORKING, worker.characterState);
         Assert.True(anvil.isInUse && worker.transform.position != anvil.npcPosition.position);
+        if (talking)
+        {
+            Place(worker.transform.position.x, worker.transform.position.z - 0.6f);
+            Game.Run("press F");
+            Assert.Equal(NPCState.TALKINGWITHPLAYER, worker.characterState);
+        }
         worker.GetComponent<Scr_NPCStats>().TakeDmg(1, string.Empty, player);
         Assert.False(anvil.isInUse);
     }
