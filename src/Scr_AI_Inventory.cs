@@ -59,7 +59,7 @@ public class Scr_AI_Inventory : MonoBehaviour {
                     GameObject rightHandNpcItem = Instantiate(itemPrefab,
                                                               rightHandHolder.transform.position,
                                                               rightHandHolder.transform.rotation,
-                                                              rightHandHolder.transform) as GameObject;
+                                                              rightHandHolder.transform);
 
                     Scr_Item rightHandNpcItemScr = rightHandNpcItem.GetComponent<Scr_Item>();
                     EquipItem(rightHandHolder, rightHandNpcItemScr);
@@ -70,7 +70,7 @@ public class Scr_AI_Inventory : MonoBehaviour {
                     GameObject leftHandNpcItem = Instantiate(itemPrefab,
                                                              leftHandHolder.transform.position,
                                                              leftHandHolder.transform.rotation,
-                                                             leftHandHolder.transform) as GameObject;
+                                                             leftHandHolder.transform);
 
                     Scr_Item leftHandNpcItemScr = leftHandNpcItem.GetComponent<Scr_Item>();
                     EquipItem(leftHandHolder, leftHandNpcItemScr);
@@ -89,9 +89,7 @@ public class Scr_AI_Inventory : MonoBehaviour {
                         GameObject armorNpcItem = Instantiate(itemPrefab,
                                                               transform.position,
                                                               transform.rotation,
-                                                              transform) as GameObject;
-
-                        Scr_Item armorNpcItemScr = armorNpcItem.GetComponent<Scr_Item>();
+                                                              transform);
 
                         // Defence modifiers are added on spawn. DropItem does not remove them.
                         GetComponent<Scr_CharacterStats>().def.
@@ -105,9 +103,8 @@ public class Scr_AI_Inventory : MonoBehaviour {
                         GameObject helmetNpcItem = Instantiate(itemPrefab,
                                                                transform.position,
                                                                transform.rotation,
-                                                               transform) as GameObject;
+                                                               transform);
 
-                        Scr_Item helmetNpcItemScr = helmetNpcItem.GetComponent<Scr_Item>();
                         GetComponent<Scr_CharacterStats>().def.
                             AddModifier(helmetNpcItem.GetComponent<Equipment>().defModifier);
                         helmetItem = helmetNpcItem;

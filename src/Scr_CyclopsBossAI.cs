@@ -545,7 +545,7 @@ public class Scr_CyclopsBossAI : MonoBehaviour
         Destroy(scrchar);                                                   // destroy the character stats
         // The force is the offset to the entrance times 5000, so it grows with distance: 10 units
         // away gives 50000. The player needs a Rigidbody.
-        player.GetComponent<Rigidbody>().AddForce(((entrance.transform.position - player.transform.position) * 5000));  // add force to player backwards.
+        player.GetComponent<Rigidbody>().AddForce((entrance.transform.position - player.transform.position) * 5000);  // add force to player backwards.
         scrCamShake.enabled = true;                                         // shake the camera to make player in his last battle, boss died effect.
         rocks.SetActive(true);                                              // set the rocks to guide the player if he is lost
         // Removing this component ends Update and its Invoke loops. scrCamShake and rocks are

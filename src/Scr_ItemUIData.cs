@@ -58,9 +58,6 @@ public class Scr_ItemUIData : MonoBehaviour , IBeginDragHandler, IDragHandler, I
 
     public void OnDrag(PointerEventData eventData)
     {
-        // The computed height is never used; the icon follows the pointer exactly.
-        float h = GetComponent<RectTransform>().rect.height;
-        h = h / 2 + 5f;
         transform.position = new Vector3(eventData.position.x, eventData.position.y );
     }
 
@@ -130,8 +127,8 @@ public class Scr_ItemUIData : MonoBehaviour , IBeginDragHandler, IDragHandler, I
         if (itemDetails)
         {
             itemDetails.SetActive(true);
-            (itemDetails.transform.GetChild(0)).GetComponent<Text>().text = itemName;
-            (itemDetails.transform.GetChild(1)).GetComponent<Text>().text = itemDescription;
+            itemDetails.transform.GetChild(0).GetComponent<Text>().text = itemName;
+            itemDetails.transform.GetChild(1).GetComponent<Text>().text = itemDescription;
             if(statsPanel)
             {
                 // Attack, defence and weight, each followed by a blank line.

@@ -20,9 +20,9 @@ public class Scr_SoulSpawner : MonoBehaviour {
 
         // The hell doors are placed 3 units in front, the heaven doors 3 units behind, and the
         // reaper 3 units to the side.
-        var _hellDoors = Instantiate(hellDoors, transform.position + transform.forward * 3, Quaternion.identity) as GameObject;
-        var _heavenDoors = Instantiate(heavenDoors, transform.position + -transform.forward * 3, Quaternion.identity) as GameObject;
-        var _reaper = Instantiate(reaper, transform.position + transform.right * 3, Quaternion.identity) as GameObject;
+        var _hellDoors = Instantiate(hellDoors, transform.position + transform.forward * 3, Quaternion.identity);
+        var _heavenDoors = Instantiate(heavenDoors, transform.position + -transform.forward * 3, Quaternion.identity);
+        var _reaper = Instantiate(reaper, transform.position + transform.right * 3, Quaternion.identity);
         _reaper.GetComponent<Scr_Reaper_AI>().target = transform;
 
         // Both doors are turned to face the soul's spawn point.

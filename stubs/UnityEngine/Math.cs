@@ -232,12 +232,6 @@ namespace UnityEngine
         public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
     }
 
-    public struct Rect
-    {
-        public float width, height;
-        public Rect(float width, float height) { this.width = width; this.height = height; }
-    }
-
     public static class Mathf
     {
         public const float PI = (float)Math.PI;

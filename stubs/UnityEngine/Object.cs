@@ -106,8 +106,8 @@ namespace UnityEngine
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.activeFlag = source.activeSelf;
-            if (source.transform is RectTransform rect)
-                copy.AddComponent<RectTransform>().rect = rect.rect;
+            if (source.transform is RectTransform)
+                copy.AddComponent<RectTransform>();
             Transform t = copy.transform;
             t.localPosition = source.transform.localPosition;
             t.localRotation = source.transform.localRotation;

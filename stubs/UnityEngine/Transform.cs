@@ -172,6 +172,5 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Rect rect = new Rect(100, 100);
     }
 }
