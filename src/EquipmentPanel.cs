@@ -73,30 +73,30 @@ public class EquipmentPanel : MonoBehaviour
 			case "Left":
 				// The icon is parented under the button and placed at its position; any existing
 				// icon in the slot stays.
-				GameObject itemUIKL = Instantiate(inventoryItemUIPrefab, leftHandB.transform.position, leftHandB.transform.rotation, leftHandB.transform);
-				Scr_ItemUIData _leftHandUIData = itemUIKL.GetComponent<Scr_ItemUIData>();
+				GameObject leftHandItemUI = Instantiate(inventoryItemUIPrefab, leftHandB.transform.position, leftHandB.transform.rotation, leftHandB.transform);
+				Scr_ItemUIData _leftHandUIData = leftHandItemUI.GetComponent<Scr_ItemUIData>();
 				_leftHandUIData.SetItem(item);
 				// The slot keeps both the item and its UI data so they can be read back together.
 				leftHandB.GetComponent<Scr_EQSlot>().item = item;
 				leftHandB.GetComponent<Scr_EQSlot>().slotItem = _leftHandUIData;
 				break;
 			case "Right":
-				GameObject itemUIKP = Instantiate(inventoryItemUIPrefab, rightHandB.transform.position, rightHandB.transform.rotation, rightHandB.transform);
-				Scr_ItemUIData _rightHandUIData = itemUIKP.GetComponent<Scr_ItemUIData>();
+				GameObject rightHandItemUI = Instantiate(inventoryItemUIPrefab, rightHandB.transform.position, rightHandB.transform.rotation, rightHandB.transform);
+				Scr_ItemUIData _rightHandUIData = rightHandItemUI.GetComponent<Scr_ItemUIData>();
 				_rightHandUIData.SetItem(item);
 				rightHandB.GetComponent<Scr_EQSlot>().item = item;
 				rightHandB.GetComponent<Scr_EQSlot>().slotItem = _rightHandUIData;
 				break;
 			case "Helmet":
-				GameObject itemUIKH = Instantiate(inventoryItemUIPrefab, helmetB.transform.position, helmetB.transform.rotation, helmetB.transform);
-				Scr_ItemUIData _helmetUIData = itemUIKH.GetComponent<Scr_ItemUIData>();
+				GameObject helmetItemUI = Instantiate(inventoryItemUIPrefab, helmetB.transform.position, helmetB.transform.rotation, helmetB.transform);
+				Scr_ItemUIData _helmetUIData = helmetItemUI.GetComponent<Scr_ItemUIData>();
 				_helmetUIData.SetItem(item);
 				helmetB.GetComponent<Scr_EQSlot>().item = item;
 				helmetB.GetComponent<Scr_EQSlot>().slotItem = _helmetUIData;
 				break;
 			case "Armor":
-				GameObject itemUILC = Instantiate(inventoryItemUIPrefab, armorB.transform.position, armorB.transform.rotation, armorB.transform);
-				Scr_ItemUIData _armorUIData = itemUILC.GetComponent<Scr_ItemUIData>();
+				GameObject armorItemUI = Instantiate(inventoryItemUIPrefab, armorB.transform.position, armorB.transform.rotation, armorB.transform);
+				Scr_ItemUIData _armorUIData = armorItemUI.GetComponent<Scr_ItemUIData>();
 				_armorUIData.SetItem(item);
 				armorB.GetComponent<Scr_EQSlot>().item = item;
 				armorB.GetComponent<Scr_EQSlot>().slotItem = _armorUIData;

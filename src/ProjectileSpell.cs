@@ -57,10 +57,10 @@ public class ProjectileSpell : MonoBehaviour
 
             for (int i = 0; i < aroundHitted.Length; i++)
             {
-                Scr_CharacterStats stats2 = aroundHitted[i].GetComponent<Scr_CharacterStats>();
-                if (stats2 && !aroundHitted[i].CompareTag(instantiator.tag))
+                Scr_CharacterStats splashStats = aroundHitted[i].GetComponent<Scr_CharacterStats>();
+                if (splashStats && !aroundHitted[i].CompareTag(instantiator.tag))
                 {
-                    stats2.TakeDmg(dmg, string.Empty, instantiator);
+                    splashStats.TakeDmg(dmg, string.Empty, instantiator);
                 }
             }
         }

@@ -205,13 +205,13 @@ public class Scr_CyclopsBossAI : MonoBehaviour
             targetPos.y = 0;
 
             // Find Vector3 distance between rock position and player is less than a certain value.
-            float test = Vector3.Distance(targetPos, rock.transform.position);
+            float distanceToRock = Vector3.Distance(targetPos, rock.transform.position);
 
             // Debug it out.
-            Debug.Log(test + " HIIII");
+            Debug.Log(distanceToRock + " HIIII");
 
             // This is interactive move of the game. If player moving toward the WAVE attack. Hand will target the rocks and destroy them.
-            if (test < 1.75f)
+            if (distanceToRock < 1.75f)
             {
                 // If hand is targeting rock while wave is attacking it will target the rocks to smash them out of the way.
                 Target = rock;

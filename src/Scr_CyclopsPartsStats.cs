@@ -28,10 +28,10 @@ public class Scr_CyclopsPartsStats : Scr_CharacterStats
         // while it waits is harmless.
         if(scrAI.isAttacking)
         {
-            Scr_CharacterStats scrStats = other.gameObject.GetComponent<Scr_CharacterStats>();
-            if (scrStats)
+            Scr_CharacterStats targetStats = other.gameObject.GetComponent<Scr_CharacterStats>();
+            if (targetStats)
             {
-                scrStats.TakeDmg(10, string.Empty);
+                targetStats.TakeDmg(10, string.Empty);
             }
         }
     }

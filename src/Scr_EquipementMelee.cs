@@ -17,23 +17,23 @@ public class Scr_EquipementMelee : Scr_EquipmentWeapon
             // Colliders sharing the instigator's tag are skipped, so allies are not hit.
             if(hitColliders[i].gameObject.CompareTag(instigator.tag) == false)
             {
-                Scr_CharacterStats enemyScrCharController = hitColliders[i].GetComponent<Scr_CharacterStats>();
+                Scr_CharacterStats enemyStats = hitColliders[i].GetComponent<Scr_CharacterStats>();
 
-                if(enemyScrCharController)
+                if(enemyStats)
                 {
                     // Damage is the base attack plus this weapon's atkModifier, with the
                     // instigator passed as the source.
-                    enemyScrCharController.TakeDmg(instigatorStats.atk.GetBaseValue() + atkModifier, string.Empty, instigator);
+                    enemyStats.TakeDmg(instigatorStats.atk.GetBaseValue() + atkModifier, string.Empty, instigator);
                     useSuccessful = true;
                 }
             }
             else if(hitColliders[i].gameObject.CompareTag("Destroyable"))
             {
-                Scr_CharacterStats enemyScrCharController = hitColliders[i].GetComponent<Scr_CharacterStats>();
+                Scr_CharacterStats enemyStats = hitColliders[i].GetComponent<Scr_CharacterStats>();
 
-                if (enemyScrCharController)
+                if (enemyStats)
                 {
-                    enemyScrCharController.TakeDmg(instigatorStats.atk.GetValue() , string.Empty, null);
+                    enemyStats.TakeDmg(instigatorStats.atk.GetValue() , string.Empty, null);
                     useSuccessful = true;
                 }
             }

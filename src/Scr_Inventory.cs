@@ -232,17 +232,17 @@ public class Scr_Inventory : MonoBehaviour
 
     public void UnEquip(string side)
     {
-        GameObject itemToEquip = null;
+        GameObject unequippedItem = null;
 
         switch (side)
         {
             case "Right":
-                itemToEquip = rightHandItem;
+                unequippedItem = rightHandItem;
                 rightHandItem = null;
                 scrPlayerAnim.SetHandArmed("Right", false);
                 break;
             case "Left":
-                itemToEquip = leftHandItem;
+                unequippedItem = leftHandItem;
                 leftHandItem = null;
                 scrPlayerAnim.SetHandArmed("Left", false);
                 // Freeing the left hand always clears blocking, because that hand may have held a
@@ -250,11 +250,11 @@ public class Scr_Inventory : MonoBehaviour
                 scrPlayerAnim.DisableShield();
                 break;
             case "Armor":
-                itemToEquip = armorItem;
+                unequippedItem = armorItem;
                 armorItem = null;
                 break;
             case "Helmet":
-                itemToEquip = helmetItem;
+                unequippedItem = helmetItem;
                 helmetItem = null;
                 break;
             default:
@@ -263,12 +263,12 @@ public class Scr_Inventory : MonoBehaviour
 
         // An unequipped item is parked as an inactive child of the player. It is not added back to
         // InventoryItems.
-        if (itemToEquip)
+        if (unequippedItem)
         {
-            itemToEquip.transform.parent = gameObject.transform;
-            itemToEquip.SetActive(false);
-            itemToEquip.GetComponent<Scr_Item>().SwapMesh();
-            UpdateEQStats(null, itemToEquip.GetComponent<Scr_Item>());
+            unequippedItem.transform.parent = gameObject.transform;
+            unequippedItem.SetActive(false);
+            unequippedItem.GetComponent<Scr_Item>().SwapMesh();
+            UpdateEQStats(null, unequippedItem.GetComponent<Scr_Item>());
         }
     }
 

@@ -199,8 +199,8 @@ public class Scr_PlayerCtrl : MonoBehaviour {
 
         // Both searches start at a distance of 1. The overlap radius is 0.6, so this start value
         // never filters anything out.
-        float currentDistFMC = 1f;
-        float currentDistFIC = 1f;
+        float nearestItemDist = 1f;
+        float nearestInteractionDist = 1f;
 
         Collider[] colls = Physics.OverlapSphere(transform.position, 0.6f);
 
@@ -215,17 +215,17 @@ public class Scr_PlayerCtrl : MonoBehaviour {
                     // not the nearest.
                     consumableItem = colls[i].gameObject;
                 }
-                else if (Vector3.Distance(colls[i].transform.position, transform.position) < currentDistFMC) 
+                else if (Vector3.Distance(colls[i].transform.position, transform.position) < nearestItemDist) 
                 {
-                    currentDistFMC = Vector3.Distance(colls[i].transform.position, transform.position);
+                    nearestItemDist = Vector3.Distance(colls[i].transform.position, transform.position);
                     nearestItem = colls[i].gameObject;
                 }
             }
             else if (colls[i].GetComponent<Interaction_Scr>()) 
             {
-                if (Vector3.Distance(colls[i].transform.position, transform.position) < currentDistFIC) 
+                if (Vector3.Distance(colls[i].transform.position, transform.position) < nearestInteractionDist) 
                 {
-                    currentDistFIC = Vector3.Distance(colls[i].transform.position, transform.position);
+                    nearestInteractionDist = Vector3.Distance(colls[i].transform.position, transform.position);
                     nearestInteraction = colls[i].gameObject;
                 }
             }
