@@ -8,8 +8,8 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-// E1 to E7: enemy and NPC AI, the skeleton, the AI inventory, NPC stats, bubble speech, the follower; the
-// state rules of E1 and E6, grouped. The sword skeleton waits at P1 (16, 25) from 2 s to 10 s facing west, and
+// Enemy and NPC AI, the skeleton, the AI inventory, NPC stats, bubble speech, the follower; the state
+// rules of the enemy and the bubble, grouped. The sword skeleton waits at P1 (16, 25) from 2 s to 10 s facing west, and
 // 2 from the staff skeleton at P2 from 14 s to 22 s.
 public class AITests : IDisposable
 {
@@ -51,7 +51,7 @@ public class AITests : IDisposable
     }
 
     [Fact]
-    public void E1_AnEnemyDetectsThePlayerChasesAndStrikesUntilItDies()
+    public void AnEnemyDetectsThePlayerChasesAndStrikesUntilItDies()
     {
         CharacterAI skeleton = Get<CharacterAI>("SwordSkeleton");
         Scr_LittleKnightStats stats = player.GetComponent<Scr_LittleKnightStats>();
@@ -69,7 +69,7 @@ public class AITests : IDisposable
     }
 
     [Fact]
-    public void E2_ASkeletonRisesThreeTimesAndItsLastDeathCreditsThePlayerAndDropsItsItems()
+    public void ASkeletonRisesThreeTimesAndItsLastDeathCreditsThePlayerAndDropsItsItems()
     {
         Scr_SkeletonStats skeleton = Get<Scr_SkeletonStats>("SwordSkeleton");
         GameObject sword = skeleton.GetComponent<Scr_AI_Inventory>().rightHandItem;
@@ -97,7 +97,7 @@ public class AITests : IDisposable
     }
 
     [Fact]
-    public void E3_ListedItemsAreSpawnedIntoTheHandsAndArmourAddsDefence()
+    public void ListedItemsAreSpawnedIntoTheHandsAndArmourAddsDefence()
     {
         Scr_AI_Inventory sword = Get<Scr_AI_Inventory>("SwordSkeleton"), staff = Get<Scr_AI_Inventory>("StaffSkeleton");
         Scr_AI_Inventory worker = Get<Scr_AI_Inventory>("Worker");
@@ -112,7 +112,7 @@ public class AITests : IDisposable
     }
 
     [Fact]
-    public void E4_AWorkerRelaxesWorksAtEachObjectInTurnAndGoesHome()
+    public void AWorkerRelaxesWorksAtEachObjectInTurnAndGoesHome()
     {
         Scr_AI_NPC worker = Get<Scr_AI_NPC>("Worker");
         Animator anim = worker.GetComponent<Animator>();
@@ -178,7 +178,7 @@ public class AITests : IDisposable
     }
 
     [Fact]
-    public void E5_AnImmortalNpcIsRestoredAndAMortalOneDies()
+    public void AnImmortalNpcIsRestoredAndAMortalOneDies()
     {
         Scr_NPCStats trader = Get<Scr_NPCStats>("Trader"), worker = Get<Scr_NPCStats>("Worker");
         GameObject helmet = worker.GetComponent<Scr_AI_Inventory>().helmetItem;
@@ -203,7 +203,7 @@ public class AITests : IDisposable
     }
 
     [Fact]
-    public void E6_TheBubbleShowsALineFacingTheCameraHidesAfter6sAndIsOffInAFight()
+    public void TheBubbleShowsALineFacingTheCameraHidesAfter6sAndIsOffInAFight()
     {
         Scr_BubbleSpeech bubble = Get<Scr_BubbleSpeech>("Trader");
         GameObject canvas = bubble.canvas;
@@ -256,7 +256,7 @@ public class AITests : IDisposable
     }
 
     [Fact]
-    public void E7_TheFollowerHeadsForThePlayerEveryPhysicsStep()
+    public void TheFollowerHeadsForThePlayerEveryPhysicsStep()
     {
         NavMeshAgent follower = Get<NavMeshAgent>("Follower");
         Game.Run("hold D 1\nwait 0.1");

@@ -5,7 +5,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-// Jobs G1 to G5 and the rules of the cyclops' flags, through the example's scenes and commands.
+// The cyclops boss and the rules of the cyclops' flags, through the example's scenes and commands.
 public class BossTests
 {
     static GameObject player;

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Rules that the damage jobs (B3) rest on: Scr_CharacterStats.TakeDmg through the engine stand-in, and
+// Rules that the damage jobs rest on: Scr_CharacterStats.TakeDmg through the engine stand-in, and
 // the player's own damage and healing (Scr_LittleKnightStats); then the job itself from the start.
 public class DamageRuleTests
 {
@@ -82,7 +82,7 @@ public class DamageRuleTests
         Assert.Equal(1f, bar.fillAmount, 3);
     }
 
-    // B3 from the start: unarmed hits from behind the chest (5 and 5 again) break it; it takes no more.
+    // From the start: unarmed hits from behind the chest (5 and 5 again) break it; it takes no more.
     [Fact]
     public void HitsFromBehindBreakTheChestAndItTakesNoMore()
     {

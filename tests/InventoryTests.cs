@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs C1 to C5 and F10: pick-up, the equipment panel, drag and drop, item details, consumables and the
+// Pick-up, the equipment panel, drag and drop, item details, consumables and the
 // item mesh swap, run through the example's scenes and commands.
 public class InventoryTests
 {
@@ -38,7 +38,6 @@ public class InventoryTests
             .FirstOrDefault(icon => icon != null)?.GetComponent<Image>().sprite.name;
     }
 
-    // C1
     [Fact]
     public void FTakesASwordInHandAPotionIntoTheBagAndACoinIntoMoney()
     {
@@ -113,7 +112,6 @@ public class InventoryTests
         Assert.True(potion.GetComponent<Rigidbody>().velocity.y > 0);
     }
 
-    // C2
     [Fact]
     public void TheEquipmentPanelShowsWhileLeftAltIsDownWithAnIconPerEquippedItem()
     {
@@ -131,7 +129,6 @@ public class InventoryTests
         Assert.False(panel.activeSelf);
     }
 
-    // C3
     [Fact]
     public void DraggingIconsMovesItemsBetweenTheBagAndTheHands()
     {
@@ -191,7 +188,6 @@ public class InventoryTests
         Assert.Equal("Sword", inventory.rightHandItem.name);
     }
 
-    // C4
     [Fact]
     public void HoveringAnIconShowsTheItemsDetailsAndLeavingHidesThem()
     {
@@ -209,7 +205,6 @@ public class InventoryTests
         Assert.False(details.activeSelf || Host.FindAny("StatsText").activeInHierarchy);
     }
 
-    // C5
     [Fact]
     public void ClickingABagSlotDrinksItsPotion()
     {
@@ -243,7 +238,6 @@ public class InventoryTests
         Assert.Equal(100, stats.currentHealth);
     }
 
-    // F10
     [Fact]
     public void AnItemWithOneChildShowsItWhileHeldAndItsOwnMeshInTheWorld()
     {

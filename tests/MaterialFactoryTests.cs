@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.PostProcessing;
 using Xunit;
 
-// H2: the MaterialFactory library call.
+// The MaterialFactory library call.
 public class MaterialFactoryTests
 {
     [Fact]

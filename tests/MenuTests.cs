@@ -5,7 +5,7 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-// A1 and A2: the main menu and the pause panel, run from the start with typed commands.
+// The main menu and the pause panel, run from the start with typed commands.
 public class MenuTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// B1, B2, B4 to B8: the player's jobs, run from the start with typed commands.
+// The player's jobs, run from the start with typed commands.
 public class PlayerTests
 {
     GameObject player;

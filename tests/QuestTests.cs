@@ -8,7 +8,7 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-// D1 to D4: dialogue, the quest offer, its completion, the kill credit; the rules of Quest's checks and
+// Dialogue, the quest offer, its completion, the kill credit; the rules of Quest's checks and
 // QuestManager's lists.
 public class QuestTests : IDisposable
 {
@@ -44,7 +44,7 @@ public class QuestTests : IDisposable
     }
 
     [Fact]
-    public void D1_FOpensTheTalkNextStepsThroughItAndTheNpcWaits()
+    public void FOpensTheTalkNextStepsThroughItAndTheNpcWaits()
     {
         Scr_AI_NPC worker = GameObject.Find("Worker").GetComponent<Scr_AI_NPC>();
         NavMeshAgent agent = worker.GetComponent<NavMeshAgent>();
@@ -74,7 +74,7 @@ public class QuestTests : IDisposable
     }
 
     [Fact]
-    public void D2_TheOfferFollowsTheLinesAndAcceptActivatesTheQuest()
+    public void TheOfferFollowsTheLinesAndAcceptActivatesTheQuest()
     {
         Near("Trader");
         Game.Run("press F\nclick Next\nclick Next");
@@ -112,7 +112,7 @@ public class QuestTests : IDisposable
     }
 
     [Fact]
-    public void D3_TheItemsAndKillsCompleteTheQuestAndTheRewardAppears()
+    public void TheItemsAndKillsCompleteTheQuestAndTheRewardAppears()
     {
         Scr_Inventory bag = player.GetComponent<Scr_Inventory>();
         Near("Trader");
@@ -128,7 +128,7 @@ public class QuestTests : IDisposable
         Assert.Single(quests.activeQuestList);
         Assert.Equal(Ask, Shown("DialogueText"));
 
-        // The skeleton's kill as credited (D4, E2).
+        // The skeleton's kill as credited.
         player.GetComponent<Scr_LittleKnightStats>().charactersKilled.Add(1000);
         Game.Run("click Next\nclick Next\nwait 1\npress F");
         Assert.Empty(quests.activeQuestList);
@@ -144,7 +144,7 @@ public class QuestTests : IDisposable
     }
 
     [Fact]
-    public void D4_AKillByThePlayerIsCredited()
+    public void AKillByThePlayerIsCredited()
     {
         List<int> killed = player.GetComponent<Scr_LittleKnightStats>().charactersKilled;
         Near("Sword");

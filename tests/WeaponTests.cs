@@ -5,7 +5,7 @@ using UnityEngine.AI;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs C6 to C9: melee and ranged weapons, projectiles and their effects, and the shop, run through the
+// Melee and ranged weapons, projectiles and their effects, and the shop, run through the
 // example's scenes and commands.
 public class WeaponTests
 {
@@ -38,7 +38,6 @@ public class WeaponTests
         return Host.SceneObjects.Where(go => go.name == name + "(Clone)").ToArray();
     }
 
-    // C6
     [Fact]
     public void ASwordHitDamagesByBaseAttackPlusItsModifierAndSoundsOnlyOnAHit()
     {
@@ -56,7 +55,6 @@ public class WeaponTests
         Assert.Equal(0.02f, stats.strengthProcess);
     }
 
-    // C7
     [Fact]
     public void AStaffSpendsManaAndFiresFlatTowardTheGroundUnderThePointer()
     {
@@ -94,7 +92,6 @@ public class WeaponTests
         Assert.True(Vector3.Dot(aim.normalized, fireball.transform.forward) > 0.999f);
     }
 
-    // C8
     [Fact]
     public void AFireballHitsSetsBurningAndAFreezeEndsTheBurn()
     {
@@ -165,7 +162,6 @@ public class WeaponTests
         Assert.True(bolt == null);
     }
 
-    // C9
     [Fact]
     public void TheTradersShopSellsForMoneyAndClosesWithTheDialogue()
     {

@@ -3,7 +3,8 @@ using Example;
 using UnityEngine;
 using Xunit;
 
-// Jobs F1 to F9 and H1 through the example's scenes and commands.
+// The chest, the food plant, the dummy, the traps, the falling rock, the roof, the ingredient, armour and
+// cloth, and the wheel, through the example's scenes and commands.
 public class WorldTests
 {
     static GameObject player;
